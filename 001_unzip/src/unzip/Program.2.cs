@@ -1,0 +1,42 @@
+using System.IO.Compression;
+
+namespace UnZip
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            if (args.Length == 1 && System.IO.File.Exists(args[0]) && System.IO.Path.GetExtension(args[0])==".zip" )
+            {
+                string baseDirectory = System.IO.Path.GetDirectoryName(args[0]);
+                string basePath = System.IO.Path.GetFullPath(string.IsNullOrEmpty(baseDirectory) ? "." : baseDirectory);
+                string separator = System.IO.Path.DirectorySeparatorChar.ToString();
+                string basePrefix = basePath.EndsWith(separator) ? basePath : basePath + separator;
+                using(System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(args[0]))
+                {
+                    foreach(System.IO.Compression.ZipArchiveEntry entry in zip.Entries)
+                    {
+                        string target = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(args[0]), entry.FullName);
+                        string fullTarget = System.IO.Path.GetFullPath(target);
+                        if (!(fullTarget + separator).StartsWith(basePrefix, System.StringComparison.OrdinalIgnoreCase))
+                        {
+                            continue;
+                        }
+                        target = fullTarget;
+                        if (string.IsNullOrEmpty(entry.Name))
+                        {
+                            System.IO.Directory.CreateDirectory(target);
+                            continue;
+                        }
+                        string targetDirectory = System.IO.Path.GetDirectoryName(target);
+                        if (!string.IsNullOrEmpty(targetDirectory))
+                        {
+                            System.IO.Directory.CreateDirectory(targetDirectory);
+                        }
+                        entry.ExtractToFile(target);
+                    }
+                }
+            }
+        }
+    }
+}
