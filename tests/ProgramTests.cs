@@ -71,6 +71,17 @@ namespace tests
 		}
 
 		[Fact]
+		public void UnzipPutsARelativeTargetInsideTheArchiveFolder()
+		{
+			string zipfile = MakeArchive();
+			string folder = Path.GetDirectoryName(zipfile);
+			Assert.Equal(0, Run("unzip", zipfile).code);
+			Assert.Equal("world", File.ReadAllText(Path.Combine(folder, "zip", "sub", "b.txt")));
+			Assert.Equal(0, Run("unzip", zipfile, "rel").code);
+			Assert.Equal("world", File.ReadAllText(Path.Combine(folder, "rel", "sub", "b.txt")));
+		}
+
+		[Fact]
 		public void AnyThirdArgumentLogsTheArguments()
 		{
 			string zipfile = MakeArchive();

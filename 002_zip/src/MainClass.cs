@@ -46,7 +46,7 @@ public const int ERREXIT_DELZIP = 6;
 				tmpfoldername = System.IO.Path.GetDirectoryName(args[1]);
 				if (tmpfoldername.Length != 0)
 				{
-					tmpfoldername += ("\\");
+					tmpfoldername += Path.DirectorySeparatorChar;
 				}
 			}
 			
@@ -66,7 +66,7 @@ public const int ERREXIT_DELZIP = 6;
 			// volume.
 			string ZipWorkFolderName = tmpfoldername + "tmpwork";
 
-			string TmpZipFilename = ZipWorkFolderName + "\\tmp.zip";
+			string TmpZipFilename = ZipWorkFolderName + Path.DirectorySeparatorChar + "tmp.zip";
 			string OrgZipFilename = args[1];
 
 			if (debug)

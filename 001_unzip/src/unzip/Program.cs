@@ -78,7 +78,7 @@ namespace unzip
 					targetdir = System.IO.Path.GetDirectoryName(args[0]);
 					if (targetdir.Length != 0)
 					{
-						targetdir = targetdir + "\\" + sTargetdir;
+						targetdir = targetdir + System.IO.Path.DirectorySeparatorChar + sTargetdir;
 					}
 					else
 					{
