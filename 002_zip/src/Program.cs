@@ -12,9 +12,9 @@ namespace zip
 
         public static void ZipFiles(string inputFolderPath, string outputPathAndFile, string password)
         {
-            // A trailing backslash is removed so the trim length below cuts exactly the root plus
+            // A trailing separator is removed so the trim length below cuts exactly the root plus
             // one separator.
-            if (inputFolderPath.EndsWith("\\")) { inputFolderPath = inputFolderPath.Remove(inputFolderPath.Length - 1, 1); }
+            if (inputFolderPath.EndsWith(Path.DirectorySeparatorChar.ToString())) { inputFolderPath = inputFolderPath.Remove(inputFolderPath.Length - 1, 1); }
 
             ArrayList ar = GenerateFileList(inputFolderPath); // generate file list
             // Entry names drop this many characters plus one for the separator, so "C:\data\a.txt"
@@ -53,6 +53,7 @@ namespace zip
                         // is held in memory, so very large files need enough free memory.
                         fsOut.Read(dataByte, 0, dataByte.Length);
                         zipOut.Write(dataByte, 0, dataByte.Length);
+                        fsOut.Close();
                         logFile.WriteLine("...Ok!");
                     }
                     else
@@ -64,9 +65,11 @@ namespace zip
             catch (Exception err)
             {
                 logFile.WriteLine("Error! " + err.Message);
+                // A failure removes the partial archive and is passed on to the caller.
+                zipOut.Close();
+                File.Delete(outputPathAndFile);
+                throw;
             }
-            // Finish and Close run even after a caught error, so a failure leaves a partial
-            // archive on disk with the entries written so far.
             zipOut.Finish();
             zipOut.Close();
             logFile.WriteLine("Zip created ");

@@ -6,7 +6,7 @@ namespace UnZip
     {
         static void Main(string[] args)
         {
-            if (args.Length == 1 && System.IO.File.Exists(args[0]) && System.IO.Path.GetExtension(args[0])==".zip" )
+            if (args.Length == 1 && System.IO.File.Exists(args[0]) && string.Equals(System.IO.Path.GetExtension(args[0]), ".zip", System.StringComparison.OrdinalIgnoreCase) )
             {
                 string baseDirectory = System.IO.Path.GetDirectoryName(args[0]);
                 string basePath = System.IO.Path.GetFullPath(string.IsNullOrEmpty(baseDirectory) ? "." : baseDirectory);
@@ -33,7 +33,7 @@ namespace UnZip
                         {
                             System.IO.Directory.CreateDirectory(targetDirectory);
                         }
-                        entry.ExtractToFile(target);
+                        entry.ExtractToFile(target, true);
                     }
                 }
             }
