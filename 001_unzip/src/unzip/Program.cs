@@ -65,8 +65,7 @@ namespace unzip
 			{
 				// A rooted path such as "C:\\out" is used as given and never joined to the archive
 				// folder.
-				bool isPathRooted = System.IO.Path.IsPathRooted(sTargetdir);
-				if (isPathRooted)
+				if (System.IO.Path.IsPathRooted(sTargetdir))
 				{
 					targetdir = sTargetdir;
 				}
