@@ -16,13 +16,11 @@ namespace UnZip
                 {
                     foreach(System.IO.Compression.ZipArchiveEntry entry in zip.Entries)
                     {
-                        string target = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(args[0]), entry.FullName);
-                        string fullTarget = System.IO.Path.GetFullPath(target);
-                        if (!(fullTarget + separator).StartsWith(basePrefix, System.StringComparison.OrdinalIgnoreCase))
+                        string target = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(args[0]), entry.FullName));
+                        if (!(target + separator).StartsWith(basePrefix, System.StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
                         }
-                        target = fullTarget;
                         if (string.IsNullOrEmpty(entry.Name))
                         {
                             System.IO.Directory.CreateDirectory(target);
