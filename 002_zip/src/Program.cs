@@ -16,10 +16,10 @@ namespace zip
             // one separator.
             if (inputFolderPath.EndsWith(Path.DirectorySeparatorChar.ToString())) { inputFolderPath = inputFolderPath.Remove(inputFolderPath.Length - 1, 1); }
 
-            ArrayList ar = GenerateFileList(inputFolderPath); // generate file list
+            ArrayList fileList = GenerateFileList(inputFolderPath); // generate file list
             // Entry names drop this many characters plus one for the separator, so "C:\data\a.txt"
             // under "C:\data" becomes "a.txt".
-            int TrimLength = (inputFolderPath).Length; // find number of chars to remove     // from orginal file path
+            int TrimLength = inputFolderPath.Length; // find number of chars to remove from original file path
             FileStream fsOut;
             byte[] dataByte;
 
@@ -34,7 +34,7 @@ namespace zip
             {
                 ZipEntry newEntry;
                 // -- Using file list for the Zip entry names
-                foreach (string Fil in ar)
+                foreach (string Fil in fileList)
                 {
                     // Creates a new Zip entry with trimmed path
 
@@ -97,8 +97,8 @@ namespace zip
                     fils.Add(Dir + "/");
                 }
 
-            foreach (string dirs in Directory.GetDirectories(Dir))
-                foreach (object obj in GenerateFileList(dirs))
+            foreach (string subDir in Directory.GetDirectories(Dir))
+                foreach (object obj in GenerateFileList(subDir))
                     // recursive part
                     // Directories are also recursively added
                     fils.Add(obj);
