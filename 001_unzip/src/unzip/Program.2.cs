@@ -16,7 +16,7 @@ namespace UnZip
                 {
                     foreach(System.IO.Compression.ZipArchiveEntry entry in zip.Entries)
                     {
-                        string target = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(args[0]), entry.FullName));
+                        string target = System.IO.Path.GetFullPath(System.IO.Path.Combine(baseDirectory, entry.FullName));
                         if (!(target + separator).StartsWith(basePrefix, System.StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
